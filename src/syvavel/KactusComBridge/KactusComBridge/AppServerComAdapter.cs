@@ -51,8 +51,7 @@ namespace KactusComBridge
             g_servidor = valueA;
             g_grupo = valueB;
 
-            KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerService> channelFactory = new KactusDiscovery.ServiceWrapper<KactusComBridge.ServiceReference.IAppServerService>(valueA, valueB);
-            this.com = channelFactory.Channel;
+            this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerService>(valueA, valueB).Channel;
         }
 
         /// <summary>
@@ -435,7 +434,7 @@ namespace KactusComBridge
         {
             try
             {
-                var objets_in = (Object[])pArrPrograma; ;
+                var objets_in = (Object[])pArrPrograma;
                 Object[] objets_out;
 
                 this.com.BuscarPathProgramaArreglo(objets_in, pStParams, pStTipUsua, pStCodUsua, out objets_out);
@@ -465,8 +464,7 @@ namespace KactusComBridge
             try
             {
                 object[] parameters = (Object[])pDataIN;
-                var Result = this.com.GenerarRMT(parameters);
-                return Result;
+                return this.com.GenerarRMT(parameters);
             }
             catch (FaultException ex)
             {
@@ -562,7 +560,7 @@ namespace KactusComBridge
                 if (((IClientChannel)com).State == CommunicationState.Faulted)// if the channel encountred a fault while sending messages to the service
                     ((IClientChannel)com).Abort();// Abort it (otherwise Close() would throw)
                 else
-                    ((ICommunicationObject)(IClientChannel)com).Close();// else close the client and free it's resources
+                    ((IClientChannel)com).Close();// else close the client and free it's resources
             }
         }
         #endregion
